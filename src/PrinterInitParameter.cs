@@ -66,7 +66,7 @@ namespace CaiNiaoPrintEx
     private string GetIniStringValue(string key, string defaultValue)
     {
       string value = Tool.ReadIni("CaiNiaoPrintEx", "CaiNiaoPrintEx", key);
-      return value ?? defaultValue;
+      return string.IsNullOrEmpty(value) ? defaultValue : value;
     }
 
     /// <summary>
