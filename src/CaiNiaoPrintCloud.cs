@@ -122,7 +122,7 @@ namespace CaiNiaoPrintEx
 
         private void TaskScheduler_UnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
-            throw e.Exception;
+            e.SetObserved();
         }
 
         private void WebSocket_Error(object sender, ErrorEventArgs e)

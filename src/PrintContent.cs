@@ -45,7 +45,7 @@ namespace CaiNiaoPrintEx
       {
         if (value == null)
         {
-          throw new ArgumentNullException("PrintSeviceContentList不能设置为null", "value");
+          throw new ArgumentNullException("value", "PrintSeviceContentList不能设置为null");
         }
         _printSeviceContentList = value; 
       }
@@ -59,7 +59,7 @@ namespace CaiNiaoPrintEx
       {
         if (value == null)
         {
-          throw new ArgumentNullException("InitParameter不能设置为null", "value");
+          throw new ArgumentNullException("value", "InitParameter不能设置为null");
         }
         _initParameter = value; 
       }

@@ -21,7 +21,7 @@ namespace CaiNiaoPrintEx
 		{
 			if (printerIdentityParameter == null)
 			{
-				throw new ArgumentNullException("菜鸟打印组件的认证参数不能为空", "printerIdentityParameter");
+				throw new ArgumentNullException("printerIdentityParameter", "菜鸟打印组件的认证参数不能为空");
 			}
 
 			string paramStr = Tool.ConcatKeyAndValue("AppKey", printerIdentityParameter.AppKey, "Seller_ID", printerIdentityParameter.Seller_ID);
@@ -285,7 +285,7 @@ namespace CaiNiaoPrintEx
 			}
 			if (result.Length == 0)
 			{
-				throw new ArgumentOutOfRangeException(string.Format("枚举EPrintSeviceContent不包含{0}的定义", printSeviceContent.ToString()), "printSeviceContent");
+				throw new ArgumentOutOfRangeException("printSeviceContent", string.Format("枚举EPrintSeviceContent不包含{0}的定义", printSeviceContent.ToString()));
 			}
 			return result;
 		}

@@ -121,7 +121,7 @@ namespace CaiNiaoPrintEx
       {
         if (value <= 0)
         {
-          throw new ArgumentOutOfRangeException("打印份数必须大于等于1", "value");
+          throw new ArgumentOutOfRangeException("value", "打印份数必须大于等于1");
         }
         _copies = value;
       }

@@ -5,6 +5,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using Xunit;
 using Xunit.Abstractions;
 using Xunit.Sdk;
@@ -114,6 +116,28 @@ namespace CaiNiaoPrintEx.Tests
 			Assert.Equal("", _cloud.Print(Task(false), new Dictionary<string, string>()));
 			Assert.Equal(Tuple.Create(false, "打印失败", (List<string>)null), Answer());
 			_cloud.Close();
+		}
+
+		[Fact]
+		public void Print4_UnobservedTaskExceptionLeavesTheProcessRunning()
+		{
+			_printComponent.Start();
+			_cloud.Open();
+			bool observed = false;
+			EventHandler<UnobservedTaskExceptionEventArgs> after = (sender, e) => observed = e.Observed;
+			TaskScheduler.UnobservedTaskException += after;
+			FaultAndForget();
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			TaskScheduler.UnobservedTaskException -= after;
+			_cloud.Close();
+			Assert.True(observed);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static void FaultAndForget()
+		{
+			new TaskCompletionSource<int>().SetException(new InvalidOperationException());
 		}
 	}
 }
