@@ -14,10 +14,10 @@ namespace CaiNiaoPrintEx
 		public Printer(PrinterIdentityParameter printerIdentityParameter, PrinterLicenseParameter printerLicenseParameter)
 		{
 			_printerLicenseParameter = printerLicenseParameter;
-			AxCaiNiaoPrintXIdentity(printerIdentityParameter);
+			SetPrintIdentity(printerIdentityParameter);
 		}
 
-		private void AxCaiNiaoPrintXIdentity(PrinterIdentityParameter printerIdentityParameter)
+		private void SetPrintIdentity(PrinterIdentityParameter printerIdentityParameter)
 		{
 			if (printerIdentityParameter == null)
 			{
