@@ -41,8 +41,7 @@ namespace CaiNiaoPrintEx
                             List<string> previewAddress = new List<string>();
                             if (contentJO["previewImage"] != null)
                             {
-                                var _previewImageList = contentJO["previewImage"];
-                                foreach (var item in _previewImageList)
+                                foreach (var item in contentJO["previewImage"])
                                 {
                                     previewAddress.Add(item.ToString());
                                 }
